@@ -111,12 +111,12 @@ public class MenuScript : MonoBehaviour
     void sendScore()
     {
         // The nickname is put into the path as typed, with no escaping.
-        StartCoroutine(getRequest($"https://gallefen.example/api/{Settings.getLevel()}/{Settings._nickname}/{Settings._minutes}/{Settings._seconds}/{Settings._tenths}/{Settings.version}"));
+        StartCoroutine(getRequest($"{Settings.leaderboardUrl}/api/{Settings.getLevel()}/{Settings._nickname}/{Settings._minutes}/{Settings._seconds}/{Settings._tenths}/{Settings.version}"));
     }
 
     public void openLeaderBoard()
     {
-        Application.OpenURL("https://gallefen.example/leaderboard");
+        Application.OpenURL(Settings.leaderboardUrl + "/leaderboard");
     }
 
     public void openMusicCredits()

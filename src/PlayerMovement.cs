@@ -206,6 +206,7 @@ public class PlayerMovement : MonoBehaviour
         if (!player.pause)
         {
             handleCharacterMovement();
+            handleFall();
             handleCameraMovement();
         }
      

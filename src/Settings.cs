@@ -22,6 +22,7 @@ public class Settings
     public static string version = "v0.0.3a";
     public static bool prod = false;
     public static bool isMusicEnabled = true;
+    public static string leaderboardUrl = "https://gallefen.example";
     public static int getMinutes()
     {
         return _minutes;
