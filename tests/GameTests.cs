@@ -86,7 +86,7 @@ public class GameTests : IDisposable
     {
         Assert.Contains("track \"Track 1\" playing Track 1", run("", ""));
         Assert.Contains("track \"Track 2\" playing Track 2", run("5 Next Track"));
-        Assert.Contains("playing Track1", run("", "Next Track", "", "Next Track").Replace(" 1", "1"));
+        Assert.Contains("track \"Track 1\" playing Track 1", run("", "Next Track", "", "Next Track"));
         Assert.Contains("playing Track 2", run("end"));
         Application.isFocused = false;
         Assert.Contains("playing none", run("end", ""));
