@@ -116,7 +116,7 @@ public class GameTests : IDisposable
         Vector3 walked = position;
         Assert.Contains("fov 71", run("Vertical=1, Sprint"));
         Assert.Equal(walked.x, walked.z, 3);
-        Assert.Equal(0.12f * 0.7071f, position.x - walked.x, 3);
+        Assert.Equal(0.1f * 0.7071f, position.x - walked.x, 3);
         run("Jump");
         Assert.True(position.y > 0);
         run("60 Jump");
@@ -203,11 +203,11 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void FallCheckRunsAndAShortJumpDoesNotKill()
+    public void LongFallKillsAndAShortJumpDoesNot()
     {
-        level("", "Jump", "10");
-        Assert.True(host.get<Player>("Player").timeInTheAir > 0);
-        Assert.Contains("lose off", run("40"));
+        Assert.Contains("lose off", level("", "Jump", "60"));
+        Assert.Contains("lose on", run("enter Ladder, Vertical=1", "300 Vertical=1", "exit Ladder", "60"));
+        Assert.False(host.get<Player>("Player").isAlive);
     }
 
     [Fact]

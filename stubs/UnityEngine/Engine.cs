@@ -157,7 +157,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime => 0.02f;
+        public static float deltaTime => 1f / 60;
     }
 
     public static class Cursor
