@@ -92,11 +92,9 @@ public class GlobalGameScript : MonoBehaviour
                     elapsedTime += Time.deltaTime;
 
                     minutes = Mathf.Floor(elapsedTime / 60);
-                    seconds = elapsedTime % 60;
-                    // Digits of the elapsed time scaled by a hundred, reduced modulo ten, then
-                    // multiplied by a hundred; the display takes this modulo nine.
-                    tenths = (elapsedTime * 100f % 10) * 100;
-                    timer.text = string.Format("{0:00}:{1:00}:{2:0}", minutes, seconds, tenths % 9);
+                    seconds = Mathf.Floor(elapsedTime % 60);
+                    tenths = Mathf.Floor(elapsedTime * 10f % 10);
+                    timer.text = string.Format("{0:00}:{1:00}:{2:0}", minutes, seconds, tenths);
                 }
 
                 // Hides the lose screen again after a restart has revived the player.
@@ -135,7 +133,7 @@ public class GlobalGameScript : MonoBehaviour
         if (!Settings.hasWon)
         {
             // Seconds is the integer cast modulo sixty, so 125.7 s gives 2 minutes and 5 seconds.
-            Settings.win((int) Mathf.Floor(elapsedTime / 60), (int) elapsedTime % 60, (elapsedTime*100f%10)*100);
+            Settings.win((int) Mathf.Floor(elapsedTime / 60), (int) elapsedTime % 60, (int) (elapsedTime * 10) % 10);
             init(false);
         }
     }

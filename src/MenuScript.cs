@@ -37,15 +37,15 @@ public class MenuScript : MonoBehaviour
         {
             winCanvas.gameObject.SetActive(true);
             menuCanvas.gameObject.SetActive(true);
-            winText.text = string.Format("Congratulations!\r\nYou Successfully finished the first chapter in {0:00}:{1:00}:{2:00}!\r\nDo you want to send your time to Gallefen leaderboard?", Settings.getMinutes(), Settings.getSeconds(), Settings._tenths);
+            winText.text = string.Format("Congratulations!\r\nYou Successfully finished the first chapter in {0:00}:{1:00}:{2:0}!\r\nDo you want to send your time to Gallefen leaderboard?", Settings.getMinutes(), Settings.getSeconds(), Settings._tenths);
             Settings.setIsMenuOpen(true);
         }
-        // timePressed counts how long any key is held; toggling only below the threshold makes a
-        // held Cancel act once instead of flickering.
+        // timePressed counts how long Cancel is held; toggling only on the first frame of a press
+        // makes a held Cancel act once instead of flickering.
         if (Input.GetButton("Cancel") )
         {
             print(timePressed);
-            if (timePressed < treshold)
+            if (timePressed == 0)
             {
                 print("Cancel called");
                 // The menu cannot be closed before a level has been chosen.
@@ -58,7 +58,7 @@ public class MenuScript : MonoBehaviour
         }
         // The canvas follows the shared flag, so menu state set by other code shows up here too.
         menuCanvas.gameObject.SetActive(Settings.getIsMenuOpen());
-        if (Input.anyKey)
+        if (Input.GetButton("Cancel"))
         {
             timePressed += Time.deltaTime;
         }
@@ -126,12 +126,11 @@ public class MenuScript : MonoBehaviour
 
     IEnumerator getRequest(string uri)
     {
-        UnityWebRequest uwr = UnityWebRequest.Get(uri);
+        using UnityWebRequest uwr = UnityWebRequest.Get(uri);
         yield return uwr.SendWebRequest();
 
-        // Only network errors are logged as failures; HTTP error responses take the success
-        // branch.
-        if (uwr.isNetworkError)
+        // Network errors and HTTP error responses are logged as failures.
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
             Debug.Log("Error While Sending: " + uwr.error);
         }

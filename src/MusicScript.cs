@@ -72,10 +72,10 @@ public class MusicScript : MonoBehaviour
             Stop();
             isMusicEnabled = false;
         }
-        // Edge-triggered: holding the button skips only one track.
+        // Edge-triggered: holding the button skips only one track; nothing plays while music is off.
         if (Input.GetButton("Next Track"))
         {
-            if (!isButtonHeld)
+            if (!isButtonHeld && isMusicEnabled)
             {
                 this.Next();
                 isButtonHeld = true;

@@ -143,11 +143,14 @@ public class PlayerMovement : MonoBehaviour
     {
         yaw += speedH * Input.GetAxis("Mouse X");
         pitch -= speedV * Input.GetAxis("Mouse Y");
-        // Above 90 the pitch resets to the current x euler angle instead of clamping, and there is
-        // no lower bound.
+        // The pitch is held between straight down and straight up.
         if (pitch > 90)
         {
-            pitch = transform.eulerAngles.x;
+            pitch = 90;
+        }
+        else if (pitch < -90)
+        {
+            pitch = -90;
         }
         transform.eulerAngles = new Vector3(pitch, yaw, 0.0f);
     }
@@ -160,9 +163,7 @@ public class PlayerMovement : MonoBehaviour
     {
         if (characterController.velocity.y != 0)
         {
-            // Adds the frame time minus the frame time stored at the fall start, not a plain sum
-            // of time.
-            player.timeInTheAir += Time.deltaTime - player.fallStart;
+            player.timeInTheAir += Time.deltaTime;
         }
         else
         {

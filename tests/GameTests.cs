@@ -79,6 +79,7 @@ public class GameTests : IDisposable
         Assert.Contains("hud off | timer \"00:00:00\" | press any key on | position (0.00, 0.00, 0.00)", run(""));
         Assert.Contains("menu off", run("Cancel"));
         Assert.Contains("timer \"00:00:00\" | press any key on", run(""));
+        Assert.Contains("menu on", run("10 Vertical=1", "Vertical=1, Cancel"));
     }
 
     [Fact]
@@ -105,7 +106,7 @@ public class GameTests : IDisposable
     public void RunStartsOnAKeyFacingTheGoalAndTimes()
     {
         Assert.Contains("timer \"00:00:00\" | press any key on | position (0.00, 0.00, 0.00) rotation (0.00, 45.00, 0.00)", level());
-        Assert.Contains("timer \"00:01:", run("60 Vertical=1"));
+        Assert.Contains("timer \"00:01:1\"", run("70 Vertical=1"));
         Assert.Contains("press any key off", run(""));
     }
 
@@ -124,6 +125,8 @@ public class GameTests : IDisposable
         run("", "Jump");
         Assert.True(position.y > 0);
         Assert.Contains("rotation (0.00, 55.00, 0.00) scale (1.00, 0.50, 1.00) | fov 70", run("60", "Crouch, Mouse X=5"));
+        Assert.Contains("rotation (90.00, 55.00, 0.00)", run("Mouse Y=-50"));
+        Assert.Contains("rotation (-90.00, 55.00, 0.00)", run("Mouse Y=100"));
     }
 
     [Fact]
@@ -144,7 +147,7 @@ public class GameTests : IDisposable
         Assert.False(Settings.hasWon);
         string state = run("60 Vertical=1", "enter EndPoint", "enter StartPoint");
         Assert.Contains("menu on | win on | cursor on", state);
-        Assert.Contains("finished the first chapter in 00:01:", state);
+        Assert.Contains("finished the first chapter in 00:01:0!", state);
         Assert.Contains("timer \"00:00:00\" | press any key on | position (0.00, 0.00, 0.00)", state);
         run("enter EndPoint", "10 Vertical=1", "enter StartPoint");
         Assert.Equal(1, Settings.getSeconds());
@@ -154,8 +157,8 @@ public class GameTests : IDisposable
     [Fact]
     public void WinDialogYesSendsNicknameAndTimeToTheLeaderboard()
     {
-        level("click Menu.updateNickName Ann", "60 Vertical=1", "enter EndPoint", "enter StartPoint", "click Menu.wonMenuDone true");
-        string score = $"level 0, Ann, 0:1:{Settings._tenths}, v0.0.3a";
+        level("click Menu.updateNickName Ann", "100 Vertical=1", "enter EndPoint", "enter StartPoint", "click Menu.wonMenuDone true");
+        string score = "level 0, Ann, 0:1:6, v0.0.3a";
         Assert.Equal(score, Host.leaderboard.scores.Last());
         Assert.Contains($"Received: kept {score}; ", output.ToString());
         Assert.False(Settings.hasWon);
@@ -171,11 +174,14 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void UnreachableLeaderboardLogsTheError()
+    public void UnreachableOrRefusingLeaderboardLogsTheError()
     {
         Settings.leaderboardUrl = "http://127.0.0.1:1";
         level("enter EndPoint", "enter StartPoint", "click Menu.wonMenuDone true");
         Assert.Contains("Error While Sending: ", output.ToString());
+        Settings.leaderboardUrl = Host.leaderboard.url + "/missing";
+        run("enter EndPoint", "enter StartPoint", "click Menu.wonMenuDone true");
+        Assert.Contains("Error While Sending: HTTP/1.1 404 Not Found", output.ToString());
     }
 
     [Fact]
@@ -198,7 +204,7 @@ public class GameTests : IDisposable
     {
         level("60 Vertical=1", "enter Hazard");
         Assert.Contains("lose off | hud on | timer \"00:00:00\" | press any key on | position (0.00, 0.00, 0.00)", run("Restart", ""));
-        Assert.Contains("timer \"00:01:", run("60 Vertical=1"));
+        Assert.Contains("timer \"00:01:1\"", run("70 Vertical=1"));
         Assert.Contains("timer \"00:00:00\" | press any key on | position (0.00, 0.00, 0.00)", run("click Player.finish"));
     }
 
@@ -208,6 +214,9 @@ public class GameTests : IDisposable
         Assert.Contains("lose off", level("", "Jump", "60"));
         Assert.Contains("lose on", run("enter Ladder, Vertical=1", "300 Vertical=1", "exit Ladder", "60"));
         Assert.False(host.get<Player>("Player").isAlive);
+        run("Restart", "");
+        host.find("Player").transform.position = new Vector3(0, 30, 0);
+        Assert.Contains("lose on", run("60"));
     }
 
     [Fact]

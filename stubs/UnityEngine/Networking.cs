@@ -1,5 +1,6 @@
 // Stands in for the Unity engine's web request: a real HTTP GET through HttpClient, run to its end
 // when it is sent.
+using System;
 using System.Net.Http;
 
 namespace UnityEngine.Networking
@@ -9,11 +10,12 @@ namespace UnityEngine.Networking
         public string text { get; internal set; }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly string uri;
         public bool isNetworkError { get; private set; }
+        public bool isHttpError { get; private set; }
         public string error { get; private set; }
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
 
@@ -25,13 +27,17 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
 
         /// <summary>
-        /// Any answer, an HTTP error too, is kept as the body; only a failed connection is a network error.
+        /// Any answer, an HTTP error too, is kept as the body; a failed connection is a network error,
+        /// an error status an HTTP error.
         /// </summary>
         public UnityWebRequest SendWebRequest()
         {
             try
             {
-                downloadHandler.text = client.GetAsync(uri).GetAwaiter().GetResult().Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                HttpResponseMessage response = client.GetAsync(uri).GetAwaiter().GetResult();
+                downloadHandler.text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                isHttpError = !response.IsSuccessStatusCode;
+                error = isHttpError ? $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}" : null;
             }
             catch (HttpRequestException e)
             {
@@ -39,6 +45,13 @@ namespace UnityEngine.Networking
                 error = e.Message;
             }
             return this;
+        }
+
+        /// <summary>
+        /// The answer is read whole when sent, so nothing is left to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 }
