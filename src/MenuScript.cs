@@ -13,7 +13,6 @@ public class MenuScript : MonoBehaviour
     public Text versionText;
     #endregion
     private float timePressed = 0f;
-    private float treshold = .01f;
 
     // Start is called before the first frame update
     void Start()
