@@ -32,14 +32,14 @@ public class GlobalGameScript : MonoBehaviour
         timer.text = "00:00:00";
 
         // Puzzle state
-        transform.position = (startPoint.transform.position);
+        transform.position = startPoint.transform.position;
         // Start is deactivated before the player is placed on it, otherwise its trigger would
         // award a win immediately.
         startPoint.SetActive(false);
         endPoint.SetActive(true);
         transform.LookAt(endPoint.transform);
         gameOverMenu.gameObject.SetActive(false);
-        pressAnyKey.gameObject.SetActive(true);
+        pressAnyKey.SetActive(true);
         elapsedTime = 0;
         started = false;
         player.isAlive = true;
@@ -72,7 +72,7 @@ public class GlobalGameScript : MonoBehaviour
             if (Input.GetButton("Restart"))
             {
                 elapsedTime = 0;
-                pressAnyKey.gameObject.SetActive(true);
+                pressAnyKey.SetActive(true);
                 init(true);
             }
             else if (player.isAlive)
@@ -84,7 +84,7 @@ public class GlobalGameScript : MonoBehaviour
                     print("Run started");
                     started = true;
                     update = true;
-                    pressAnyKey.gameObject.SetActive(false);
+                    pressAnyKey.SetActive(false);
                 }
 
                 if (started && update)
